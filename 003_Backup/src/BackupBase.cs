@@ -146,7 +146,7 @@ namespace GaldaVia.DalreNo.Backup
 				if (_configBase.Priority == BackupPriority.Low)
 					process.PriorityClass = ProcessPriorityClass.BelowNormal;
 				else
-					process.PriorityClass = ProcessPriorityClass.High;
+					process.PriorityClass = ProcessPriorityClass.Idle;
 			}
 		}
 
@@ -336,7 +336,7 @@ namespace GaldaVia.DalreNo.Backup
 						_dataLog.SaveEntry(iterator.LastWarning, iterator.LastFullName);
 					continue;
 				}
-				else if (loopNext == SafeFileIterationResult.IsDirectory)
+				else if (loopNext == SafeFileIterationResult.Directory)
 				{
 					if (limit < target.FreeBytes + targetBackupByteCount)
 					{
