@@ -135,14 +135,9 @@ def read_plp(d, p):
 
 
 def to_datetime(raw):
-    """DATETIME (days since 1900 + 1/300 s) or SMALLDATETIME (days + minutes)."""
-    if len(raw) == 8:
-        days, ticks = struct.unpack('<iI', raw)
-        delta = datetime.timedelta(days=days, milliseconds=round(ticks * 10 / 3))
-    else:
-        days, minutes = struct.unpack('<HH', raw)
-        delta = datetime.timedelta(days=days, minutes=minutes)
-    value = datetime.datetime(1900, 1, 1) + delta
+    """DATETIME: days since 1900-01-01, then 1/300 s since midnight."""
+    days, ticks = struct.unpack('<iI', raw)
+    value = datetime.datetime(1900, 1, 1) + datetime.timedelta(days=days, milliseconds=round(ticks * 10 / 3))
     return value.strftime('%Y-%m-%d %H:%M:%S.') + '%03d' % (value.microsecond // 1000)
 
 
@@ -150,34 +145,25 @@ def read_value(d, p):
     """Decode TYPE_INFO and value at offset p; return (python value, new offset)."""
     t = d[p]
     p += 1
-    if t in (0xE7, 0xEF, 0xA7, 0xAF, 0xA5, 0xAD):  # (n)(var)char, (var)binary
+    if t == 0xE7:  # NVARCHAR: max length, collation, value
         maxlen = struct.unpack_from('<H', d, p)[0]
-        p += 2 if t in (0xA5, 0xAD) else 7  # text types carry a collation
+        p += 7
         if maxlen == 0xFFFF:
             raw, p = read_plp(d, p)
         else:
             n = struct.unpack_from('<H', d, p)[0]
             raw, p = (None, p + 2) if n == 0xFFFF else (d[p + 2:p + 2 + n], p + 2 + n)
-        if raw is None or t in (0xA5, 0xAD):
-            return raw, p
-        return raw.decode('utf-16-le' if t in (0xE7, 0xEF) else 'latin-1'), p
-    if t in (0x68, 0x26, 0x6D, 0x6F, 0x6A, 0x6C):  # BITN INTN FLTN DATETIMEN DECIMALN NUMERICN
-        scale = d[p + 2] if t in (0x6A, 0x6C) else 0
-        p += 3 if t in (0x6A, 0x6C) else 1
-        n = d[p]
-        raw, p = d[p + 1:p + 1 + n], p + 1 + n
+        return (None if raw is None else raw.decode('utf-16-le')), p
+    if t in (0x68, 0x26, 0x6F):  # BITN INTN DATETIMEN: max length, length, value
+        n = d[p + 1]
+        raw, p = d[p + 2:p + 2 + n], p + 2 + n
         if n == 0:
             return None, p
         if t == 0x68:
             return 1 if raw[0] else 0, p
         if t == 0x26:
             return int.from_bytes(raw, 'little', signed=True), p
-        if t == 0x6D:
-            return struct.unpack('<f' if n == 4 else '<d', raw)[0], p
-        if t == 0x6F:
-            return to_datetime(raw), p
-        value = int.from_bytes(raw[1:], 'little') / 10 ** scale
-        return value if raw[0] else -value, p
+        return to_datetime(raw), p
     raise ValueError('tds_server: unsupported parameter type 0x%02X' % t)
 
 

@@ -11,11 +11,13 @@ namespace GaldaVia.DalreNo.Backup.SourceTarget
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		/// <param name="path">The folder to back up</param>
+		/// <param name="path">The folder to back up, stored as full path</param>
 		/// <param name="name">The name of its folder in the date folder of the target</param>
 		public Source(string path, string name)
 		{
-			_path = path;
+			// the full path as the file system writes it, which the iterator
+			// compares with the full names of the files
+			_path = System.IO.Path.GetFullPath(path);
 			_name = name;
 		}
 
