@@ -1,0 +1,98 @@
+using System.IO;
+using Xunit;
+
+namespace GaldaVia.DalreNo.Backup.Tests
+{
+	public class FullBackupTests
+	{
+		[Fact]
+		public void CopiesEachSourceIntoTheDateFolderOfTheTarget()
+		{
+			using (BackupRun run = new BackupRun())
+			{
+				string sources = run.Source("One") + run.Source("Two");
+				run.File("src/One/a.txt", "alpha");
+				run.File("src/One/sub/nested.txt", "nested");
+				File.SetAttributes(run.File("src/One/readonly.txt", "ro"), FileAttributes.ReadOnly);
+				run.Dir("src/One/empty");
+				run.File("src/Two/b.txt", "beta");
+
+				Assert.Equal(0, run.Start("FullBackup", run.Config(run.Target("target", ""), sources, "")));
+
+				string date = run.Dir("target/" + BackupRun.DatePrefix);
+				Assert.Equal("alpha", File.ReadAllText(date + "/One/a.txt"));
+				Assert.Equal("nested", File.ReadAllText(date + "/One/sub/nested.txt"));
+				Assert.Equal("ro", File.ReadAllText(date + "/One/readonly.txt"));
+				Assert.True(Directory.Exists(date + "/One/empty"));
+				Assert.Equal("beta", File.ReadAllText(date + "/Two/b.txt"));
+
+				string log = File.ReadAllText(run.Dir("logs") + "/" + BackupRun.DatePrefix + "_progress.log");
+				Assert.Contains(run.Folder + "/src/One/sub/nested.txt", log);
+				Assert.Contains(run.Folder + "/src/Two/b.txt", log);
+				Assert.Matches(@"Backup\s+Files:\s+4\s+Bytes:\s+17\s", log.Substring(log.LastIndexOf("Backup")));
+			}
+		}
+
+		[Theory]
+		[InlineData("no")]
+		[InlineData("yes")]
+		public void SecondRunOfTheDayDeletesTheExistingDateFolderOrEachSourceFolder(string deleteBySource)
+		{
+			using (BackupRun run = new BackupRun())
+			{
+				string sources = run.Source("One");
+				run.File("src/One/a.txt", "alpha");
+				string config = run.Config(run.Target("target", ""), sources,
+					"<ExistingDateFolder DeleteBySource=\"" + deleteBySource + "\" ReuseSwitchTarget=\"no\"/>");
+				Assert.Equal(0, run.Start("FullBackup", config));
+				string date = run.Dir("target/" + BackupRun.DatePrefix);
+				File.WriteAllText(date + "/One/stale.txt", "stale");
+				File.WriteAllText(date + "/beside.txt", "beside");
+
+				Assert.Equal(0, run.Start("FullBackup", config));
+
+				Assert.True(File.Exists(date + "/One/a.txt"));
+				Assert.False(File.Exists(date + "/One/stale.txt"));
+				Assert.Equal(deleteBySource == "yes", File.Exists(date + "/beside.txt"));
+			}
+		}
+
+		[Theory]
+		[InlineData("yes")]
+		[InlineData("no")]
+		public void SecurityCopyCarriesTheModeOfAFolderOver(string copy)
+		{
+			using (BackupRun run = new BackupRun())
+			{
+				string sources = run.Source("One");
+				run.File("src/One/private/a.txt", "alpha");
+				int exitCode;
+				run.Execute("chmod", "750 src/One/private", null, out exitCode);
+
+				Assert.Equal(0, run.Start("FullBackup", run.Config(run.Target("target", ""), sources, "<Security Copy=\"" + copy + "\"/>")));
+
+				string mode = run.Execute("stat", "-c %a target/" + BackupRun.DatePrefix + "/One/private", null, out exitCode);
+				Assert.Equal(copy == "yes", mode.Trim() == "750");
+			}
+		}
+
+		[Fact]
+		public void ConfigErrorsEndWithExitCodeOne()
+		{
+			using (BackupRun run = new BackupRun())
+			{
+				Assert.Equal(1, run.Start("FullBackup", null));
+				Assert.Contains("USAGE: FullBackup.exe", run.Output);
+				Assert.Contains("The config file was not found.", run.Output);
+
+				string config = run.Config(run.Target("target", ""), run.Source("One"), "");
+				Assert.Equal(1, run.Start("FullBackup", config.Replace("<Security Copy=\"no\"/>", "")));
+				Assert.Contains("The config file is not valid.\nThe section Security is missing or not valid.", run.Output);
+
+				Assert.Equal(1, run.Start("FullBackup", config.Replace(run.Folder + "/src/One", run.Folder + "/missing")));
+				Assert.Contains("The path " + run.Folder + "/missing/ was not found.", run.Events(303)[0]);
+				Assert.False(Directory.Exists(run.Folder + "/target/" + BackupRun.DatePrefix));
+			}
+		}
+	}
+}
