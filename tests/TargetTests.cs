@@ -27,20 +27,23 @@ namespace GaldaVia.DalreNo.Backup.Tests
 		[InlineData("FullBackup", "no", "switch1")]
 		[InlineData("FullBackup", "yes", "switch2")]
 		[InlineData("IncrementalBackup", "no", "switch1")]
-		public void SwitchFoldersAreUsedInTurn(string program, string reuse, string secondRunTarget)
+		public void SwitchFoldersAreUsedInTurn(string program, string reuse, string thirdRunTarget)
 		{
 			using (BackupRun run = new BackupRun())
 			{
 				string targets = "<Target><Switch Path=\"" + run.Dir("switch1") + "\"/><Switch Path=\"" + run.Dir("switch2") + "\"/></Target>";
-				string config = run.Config(targets, run.Source("One"), "<ExistingDateFolder DeleteBySource=\"no\" ReuseSwitchTarget=\"" + reuse + "\"/>");
+				string sections = "<ExistingDateFolder DeleteBySource=\"no\" ReuseSwitchTarget=\"" + reuse + "\"/>";
+				string yesterday = DateTime.Now.AddDays(-1).ToString("yyMMdd");
 				run.File("src/One/a.txt", "alpha");
-				run.Dir("switch1/" + DateTime.Now.AddDays(-1).ToString("yyMMdd"));
 
-				Assert.Equal(0, run.Start(program, config));
+				// both empty: the first; then the one without date folder; then the one with the older date
+				Assert.Equal(0, run.Start(program, run.Config(targets, run.Source("One"), sections + "<DayOffset Hours=\"24\"/>")));
+				Assert.True(File.Exists(run.Folder + "/switch1/" + yesterday + "/One/a.txt"));
+				Assert.Equal(0, run.Start(program, run.Config(targets, run.Source("One"), sections)));
 				Assert.True(File.Exists(run.Folder + "/switch2/" + BackupRun.DatePrefix + "/One/a.txt"));
 
-				Assert.Equal(0, run.Start(program, config));
-				Assert.True(File.Exists(run.Folder + "/" + secondRunTarget + "/" + BackupRun.DatePrefix + "/One/a.txt"));
+				Assert.Equal(0, run.Start(program, run.Config(targets, run.Source("One"), sections)));
+				Assert.True(File.Exists(run.Folder + "/" + thirdRunTarget + "/" + BackupRun.DatePrefix + "/One/a.txt"));
 			}
 		}
 
