@@ -9,12 +9,22 @@ namespace GaldaVia.DalreNo.Backup.Statistics
 	/// </summary>
 	public abstract class StatisticCollectorBase : IStatisticOutput
 	{
+		private string _header;
 		private DateTime _start = DateTime.Now;
 		private DateTime _stop = DateTime.MinValue;
 		private int _level = 0;
 		private long _bytes = 0;
 		private int _files = 0;
 		private ArrayList _subStatistics = new ArrayList();
+
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		/// <param name="header">The header of the output</param>
+		protected StatisticCollectorBase(string header)
+		{
+			_header = header;
+		}
 
 		/// <summary>Start of collection, when created</summary>
 		public DateTime Start
@@ -40,9 +50,9 @@ namespace GaldaVia.DalreNo.Backup.Statistics
 		}
 
 		/// <summary>Output</summary>
-		public abstract string Header
+		public string Header
 		{
-			get;
+			get { return _header; }
 		}
 
 		/// <summary>Number of bytes, including the sub-statistics</summary>
@@ -102,10 +112,11 @@ namespace GaldaVia.DalreNo.Backup.Statistics
 	/// </summary>
 	public class StatisticAll : StatisticCollectorBase
 	{
-		/// <summary>Output</summary>
-		public override string Header
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		public StatisticAll() : base("Backup")
 		{
-			get { return "Backup"; }
 		}
 	}
 
@@ -114,20 +125,11 @@ namespace GaldaVia.DalreNo.Backup.Statistics
 	/// </summary>
 	public class StatisticTarget : StatisticCollectorBase
 	{
-		private string _targetPath;
-
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		public StatisticTarget(string targetPath)
+		public StatisticTarget(string targetPath) : base("Target " + targetPath)
 		{
-			_targetPath = targetPath;
-		}
-
-		/// <summary>Output</summary>
-		public override string Header
-		{
-			get { return "Target " + _targetPath; }
 		}
 	}
 
@@ -136,20 +138,11 @@ namespace GaldaVia.DalreNo.Backup.Statistics
 	/// </summary>
 	public class StatisticSource : StatisticCollectorBase
 	{
-		private string _sourceName;
-
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		public StatisticSource(string sourceName)
+		public StatisticSource(string sourceName) : base("Source " + sourceName)
 		{
-			_sourceName = sourceName;
-		}
-
-		/// <summary>Output</summary>
-		public override string Header
-		{
-			get { return "Source " + _sourceName; }
 		}
 	}
 }
