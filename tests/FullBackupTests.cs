@@ -77,6 +77,33 @@ namespace GaldaVia.DalreNo.Backup.Tests
 		}
 
 		[Fact]
+		public void SecurityThatTheTargetRefusesIsAWarning()
+		{
+			using (BackupRun run = new BackupRun())
+			{
+				string sources = run.Source("One");
+				run.Dir("src/One/private");
+				string targets = run.Target("target", "");
+				int exitCode;
+				// a target that refuses a folder's permission bits, as a FAT disk keeps no access
+				// list; a file may keep its own bits, which Mono's File.Copy sets
+				run.Execute("bindfs", "--chmod-deny --chmod-allow-x target target", null, out exitCode);
+				Assert.Equal(0, exitCode);
+				try
+				{
+					Assert.Equal(0, run.Start("FullBackup", run.Config(targets, sources, "<Security Copy=\"yes\"/>")));
+
+					Assert.True(Directory.Exists(run.Folder + "/target/" + BackupRun.DatePrefix + "/One/private"));
+					Assert.Contains("The security of " + run.Folder + "/src/One/private could not be copied.", File.ReadAllText(run.Dir("logs") + "/" + BackupRun.DatePrefix + "_warning.log"));
+				}
+				finally
+				{
+					run.Execute("umount", "target", null, out exitCode);
+				}
+			}
+		}
+
+		[Fact]
 		public void ConfigErrorsEndWithExitCodeOne()
 		{
 			using (BackupRun run = new BackupRun())

@@ -638,7 +638,17 @@ namespace GaldaVia.DalreNo.Backup
 					HandleArchiveBit(sourceDir);
 					CopyAttributes(sourceDir, newFolder);
 					if (_configBase.CopySecurity == true)
-						FileIO.TransferFileSecurity(sourceDir.FullName, destFolder);
+					{
+						try
+						{
+							FileIO.TransferFileSecurity(sourceDir.FullName, destFolder);
+						}
+						catch (System.Security.SecurityException)
+						{
+							// Happens when the directory security could not be copied
+							WarningLogWriter.WriteWarning(LocalizationStrings.GetFormat("Exception.CopySecurity", sourceDir.FullName));
+						}
+					}
 				}
 				AfterDirectoryCreationHook(sourceDir, newFolder);
 				if (_dataLog != null)

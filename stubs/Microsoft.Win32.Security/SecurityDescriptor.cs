@@ -2,6 +2,8 @@
 // package registry serves: only the members that IO/FileIO.TransferFileSecurity
 // calls. On Linux a file's access list is its Unix permission bits, read and
 // set through Mono.Posix (from the Mono install).
+using System;
+using System.Security;
 using Mono.Unix;
 
 namespace Microsoft.Win32.Security
@@ -70,11 +72,20 @@ namespace Microsoft.Win32.Security
 		}
 
 		/// <summary>
-		/// Write this descriptor's access list to a file or folder.
+		/// Write this descriptor's access list to a file or folder; a
+		/// SecurityException when the file system refuses it.
 		/// </summary>
 		public void SetFileSecurity(string path, SECURITY_INFORMATION info)
 		{
-			GetEntry(path).FileAccessPermissions = _dacl.Permissions;
+			try
+			{
+				GetEntry(path).FileAccessPermissions = _dacl.Permissions;
+			}
+			catch (InvalidOperationException ex)
+			{
+				// Mono.Posix's answer to EPERM, as from a file system without permission bits
+				throw new SecurityException(ex.Message, ex);
+			}
 		}
 
 		private static UnixFileSystemInfo GetEntry(string path)
