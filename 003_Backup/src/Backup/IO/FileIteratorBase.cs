@@ -192,11 +192,11 @@ namespace GaldaVia.DalreNo.Backup.Iteration
 		/// <param name="dir"></param>
 		private void PutFilesOnStack(DirectoryInfo dir)
 		{
-			FileInfo[] dirs = GetFiles(dir);
+			FileInfo[] files = GetFiles(dir);
 			
-			for (int i = dirs.Length - 1; i >= 0; i--)
+			for (int i = files.Length - 1; i >= 0; i--)
 			{
-				_fileStack.Push(dirs[i]);
+				_fileStack.Push(files[i]);
 			}
 		}		
 
