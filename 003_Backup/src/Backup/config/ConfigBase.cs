@@ -162,9 +162,9 @@ namespace GaldaVia.DalreNo.Backup
 				if(node != null)
 				{
 					this._email           = new EmailSettings();
-					this._email.Server = ((XmlAttribute)node.SelectSingleNode("Server").Attributes["Name"]).Value;
-					this._email.To     = ((XmlAttribute)node.SelectSingleNode("To").Attributes["Name"]).Value;
-					this._email.From   = ((XmlAttribute)node.SelectSingleNode("From").Attributes["Name"]).Value;
+					this._email.Server = node.SelectSingleNode("Server").Attributes["Name"].Value;
+					this._email.To     = node.SelectSingleNode("To").Attributes["Name"].Value;
+					this._email.From   = node.SelectSingleNode("From").Attributes["Name"].Value;
 				}
 			}
 			catch
@@ -376,7 +376,7 @@ namespace GaldaVia.DalreNo.Backup
 				{
 					XmlNode source = nodes[i];
 					string path    = GetPath(source);
-					string name    = ((XmlAttribute)source.Attributes["Name"]).Value;
+					string name    = source.Attributes["Name"].Value;
 
 					if(name.Length      == 0)
 					{
@@ -409,7 +409,7 @@ namespace GaldaVia.DalreNo.Backup
 			{
 				XmlNode node = configNode.SelectSingleNode("DayOffset");
 
-				string hours = ((XmlAttribute)node.Attributes["Hours"]).Value;
+				string hours = node.Attributes["Hours"].Value;
 				this._hoursOffset = int.Parse(hours, CultureInfo.InvariantCulture);
 			}
 			catch
@@ -427,7 +427,7 @@ namespace GaldaVia.DalreNo.Backup
 			{
 				XmlNode node = configNode.SelectSingleNode("ArchiveBit");
 
-				string reset   = ((XmlAttribute)node.Attributes["Reset"]).Value;
+				string reset   = node.Attributes["Reset"].Value;
 				this._resetArchiveBit = (reset == "yes");
 
 				XmlAttribute attr  = node.Attributes["Ignore"];
@@ -452,7 +452,7 @@ namespace GaldaVia.DalreNo.Backup
 			{
 				XmlNode node = configNode.SelectSingleNode("Security");
 
-				string copy   = ((XmlAttribute)node.Attributes["Copy"]).Value;
+				string copy   = node.Attributes["Copy"].Value;
 				this._copySecurity = (copy == "yes");
 			}
 			catch
@@ -474,13 +474,13 @@ namespace GaldaVia.DalreNo.Backup
 					DataConfig dataConfig = new DataConfig();
 
 					XmlNode type       = node.SelectSingleNode("Type");
-					dataConfig.Type = (DataAccessType) Enum.Parse(typeof(DataAccessType), ((XmlAttribute)type.Attributes["Name"]).Value);
+					dataConfig.Type = (DataAccessType) Enum.Parse(typeof(DataAccessType), type.Attributes["Name"].Value);
 
 					type       = node.SelectSingleNode("Connection");
-					dataConfig.Connection = ((XmlAttribute)type.Attributes["Name"]).Value;
+					dataConfig.Connection = type.Attributes["Name"].Value;
 
 					type       = node.SelectSingleNode("Table");
-					dataConfig.Table = ((XmlAttribute)type.Attributes["Name"]).Value;
+					dataConfig.Table = type.Attributes["Name"].Value;
 
 					this._dataConfig = dataConfig;
 				}
@@ -501,7 +501,7 @@ namespace GaldaVia.DalreNo.Backup
 				XmlNode node = configNode.SelectSingleNode("Priority");
 				if(node != null)
 				{
-					string value = ((XmlAttribute)node.Attributes["Value"]).Value;
+					string value = node.Attributes["Value"].Value;
 					this._priority = (BackupPriority) Enum.Parse(typeof(BackupPriority), value);
 				}
 			}
@@ -521,7 +521,7 @@ namespace GaldaVia.DalreNo.Backup
 				XmlNode node = configNode.SelectSingleNode("Sleep");
 				if(node != null)
 				{
-					string value = ((XmlAttribute)node.Attributes["Milliseconds"]).Value;
+					string value = node.Attributes["Milliseconds"].Value;
 					this._sleep = int.Parse(value, CultureInfo.InvariantCulture);
 				}
 			}
