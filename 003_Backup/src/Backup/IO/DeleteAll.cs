@@ -132,8 +132,8 @@ namespace GaldaVia.DalreNo.Backup.IO
 			foreach (DirectoryInfo d in dirs)
 			{
 				if (!start || 
-					(((int) d.Attributes & (int) (FileAttributes.Hidden | FileAttributes.System))!=
-					(int) (FileAttributes.Hidden | FileAttributes.System) || 
+					((d.Attributes & (FileAttributes.Hidden | FileAttributes.System))!=
+					(FileAttributes.Hidden | FileAttributes.System) || 
 					d.Name != "System Volume Information") )
 				{
 					Recurse(d);
@@ -168,7 +168,7 @@ namespace GaldaVia.DalreNo.Backup.IO
         {
             try
             {
-                if ((((int) file.Attributes) & (int) FileAttributes.ReadOnly) == (int) FileAttributes.ReadOnly)
+                if ((file.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                 {
                     file.Attributes -= FileAttributes.ReadOnly;
                 }
@@ -194,7 +194,7 @@ namespace GaldaVia.DalreNo.Backup.IO
 		{
 			try
 			{
-				if ((((int) dir.Attributes) & (int) FileAttributes.ReadOnly) == (int) FileAttributes.ReadOnly)
+				if ((dir.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
 				{
 					dir.Attributes -= FileAttributes.ReadOnly;
 				}

@@ -235,8 +235,8 @@ namespace GaldaVia.DalreNo.Backup.Iteration
 		/// </returns>
 		protected virtual bool AllowDirectory(DirectoryInfo dir)
 		{
-			return (((int) dir.Attributes & (int) (FileAttributes.Hidden | FileAttributes.System))!=
-				(int) (FileAttributes.Hidden | FileAttributes.System) || 
+			return ((dir.Attributes & (FileAttributes.Hidden | FileAttributes.System))!=
+				(FileAttributes.Hidden | FileAttributes.System) || 
 				dir.Name != "System Volume Information");
 		}
 	}
