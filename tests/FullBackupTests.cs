@@ -104,6 +104,21 @@ namespace GaldaVia.DalreNo.Backup.Tests
 		}
 
 		[Fact]
+		public void ConfigFileBesideTheProgramIsReadWhenTheCurrentFolderHasNone()
+		{
+			using (BackupRun run = new BackupRun())
+			{
+				run.File("src/One/a.txt", "alpha");
+				run.CopyProgram();
+				File.WriteAllText(run.ProgramFolder + "/FullBackup.conf", run.Config(run.Target("target", ""), run.Source("One"), ""));
+
+				Assert.Equal(0, run.Start("FullBackup", null));
+
+				Assert.True(File.Exists(run.Folder + "/target/" + BackupRun.DatePrefix + "/One/a.txt"));
+			}
+		}
+
+		[Fact]
 		public void ConfigErrorsEndWithExitCodeOne()
 		{
 			using (BackupRun run = new BackupRun())

@@ -68,6 +68,8 @@ namespace GaldaVia.DalreNo.Backup
 			string confFileName = AppDomain.CurrentDomain.FriendlyName.Replace(".exe", ".conf");
 			string confFilePath = FileIO.AddBackslash(Environment.CurrentDirectory) + confFileName;
 			if (File.Exists(confFilePath) == false)
+				confFilePath = FileIO.AddBackslash(AppDomain.CurrentDomain.BaseDirectory) + confFileName;
+			if (File.Exists(confFilePath) == false)
 			{
 				ConfigError(LocalizationStrings.Get("Config.NotFound"));
 				return false;
