@@ -121,6 +121,7 @@ namespace GaldaVia.DalreNo.Backup.IO
 		{
 			bool start = this._start;
             this._start = false;  // actual start is done
+			this._errorFullPath = dir.FullName;  // the error path, should listing it fail
 
 			// Ok, collect all directories and delete all files in path before
 			DirectoryInfo[] dirs = dir.GetDirectories();
