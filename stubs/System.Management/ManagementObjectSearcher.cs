@@ -12,7 +12,7 @@ namespace System.Management
 	/// <summary>
 	/// Lists the local disks as WMI's Win32_LogicalDisk would.
 	/// </summary>
-	public class ManagementObjectSearcher
+	public class ManagementObjectSearcher : IDisposable
 	{
 		/// <summary>
 		/// Constructor.
@@ -44,12 +44,19 @@ namespace System.Management
 			}
 			return new ManagementObjectCollection(disks);
 		}
+
+		/// <summary>
+		/// Nothing to release: Get reads /proc/mounts and closes it.
+		/// </summary>
+		public void Dispose()
+		{
+		}
 	}
 
 	/// <summary>
 	/// The disks a query found.
 	/// </summary>
-	public class ManagementObjectCollection : IEnumerable
+	public class ManagementObjectCollection : IEnumerable, IDisposable
 	{
 		private ArrayList _objects;
 
@@ -65,12 +72,19 @@ namespace System.Management
 		{
 			return _objects.GetEnumerator();
 		}
+
+		/// <summary>
+		/// Nothing to release: the list holds no handle.
+		/// </summary>
+		public void Dispose()
+		{
+		}
 	}
 
 	/// <summary>
 	/// One disk with its properties "Name" and "VolumeName".
 	/// </summary>
-	public class ManagementObject
+	public class ManagementObject : IDisposable
 	{
 		private string _name;
 		private string _volumeName;
@@ -94,6 +108,13 @@ namespace System.Management
 					return _volumeName;
 				return null;
 			}
+		}
+
+		/// <summary>
+		/// Nothing to release: the disk holds no handle.
+		/// </summary>
+		public void Dispose()
+		{
 		}
 	}
 }

@@ -38,15 +38,15 @@ namespace GaldaVia.DalreNo.Backup.IO
 			{
 				throw new ArgumentNullException("prefix");
 			}
-			// Setup for WMI
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(
-                "SELECT * From Win32_LogicalDisk WHERE DriveType=3");
-            
-            ManagementObjectCollection objects = searcher.Get();
 			int count = 0;
 			string drive = "";
 			string vol;
+			// Setup for WMI
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(
+                "SELECT * From Win32_LogicalDisk WHERE DriveType=3"))
+            using (ManagementObjectCollection objects = searcher.Get())
             foreach (ManagementObject objDisk in objects)
+			using (objDisk)
 			{
 				vol = (string) objDisk["VolumeName"];
 				if (vol != null && vol.StartsWith(prefix))
@@ -89,12 +89,12 @@ namespace GaldaVia.DalreNo.Backup.IO
 			root = root.Replace("\\", "").ToUpper(CultureInfo.InvariantCulture);
 
 			// Setup for WMI
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(
-                "SELECT * From Win32_LogicalDisk WHERE DriveType=3");
-
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(
+                "SELECT * From Win32_LogicalDisk WHERE DriveType=3"))
 			// Find the volume name for the root 
-            ManagementObjectCollection objects = searcher.Get();
+            using (ManagementObjectCollection objects = searcher.Get())
 			foreach (ManagementObject objDisk in objects)
+			using (objDisk)
 			{
 				if (string.Compare(root, (string) objDisk["Name"], true, CultureInfo.InvariantCulture) == 0)
 				{
