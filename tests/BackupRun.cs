@@ -92,6 +92,15 @@ namespace GaldaVia.DalreNo.Backup.Tests
 		/// </summary>
 		public int Start(string program, string config)
 		{
+			return Start(program, config, "mono", "");
+		}
+
+		/// <summary>
+		/// Start the program as <see cref="Start(string, string)"/> does, through
+		/// the launcher, which is given its arguments and then the program.
+		/// </summary>
+		public int Start(string program, string config, string launcher, string launcherArguments)
+		{
 			string configFile = Path.Combine(_folder, program + ".conf");
 			if (config != null)
 				System.IO.File.WriteAllText(configFile, config);
@@ -102,7 +111,7 @@ namespace GaldaVia.DalreNo.Backup.Tests
 			environment["MONO_IOMAP"] = "all";
 			environment["MONO_EVENTLOG_TYPE"] = "local:" + Path.Combine(_folder, "events");
 			int exitCode;
-			_output = Execute("mono", "\"" + Path.Combine(_programFolder, program + ".exe") + "\"", environment, out exitCode);
+			_output = Execute(launcher, launcherArguments + "\"" + Path.Combine(_programFolder, program + ".exe") + "\"", environment, out exitCode);
 			return exitCode;
 		}
 

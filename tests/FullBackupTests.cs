@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
@@ -67,15 +66,10 @@ namespace GaldaVia.DalreNo.Backup.Tests
 				string locked = run.Dir("target/" + BackupRun.DatePrefix + "/locked");
 				int exitCode;
 				run.Execute("chmod", "000 " + locked, null, out exitCode);
-				File.WriteAllText(run.Folder + "/FullBackup.conf", config);
-				Dictionary<string, string> environment = new Dictionary<string, string>();
-				environment["MONO_IOMAP"] = "all";
-				environment["MONO_EVENTLOG_TYPE"] = "local:" + run.Folder + "/events";
 
 				// root without the right to read any folder
-				run.Execute("setpriv", "--bounding-set -dac_override,-dac_read_search mono \"" + run.ProgramFolder + "/FullBackup.exe\"", environment, out exitCode);
+				Assert.Equal(1, run.Start("FullBackup", config, "setpriv", "--bounding-set -dac_override,-dac_read_search mono "));
 
-				Assert.Equal(1, exitCode);
 				Assert.Contains("Path: " + locked + "\n", run.Events(300)[0]);
 			}
 		}
